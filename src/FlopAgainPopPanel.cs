@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Empty behaviour with no logic of its own.
+/// </summary>
+public class FlopAgainPopPanel : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
