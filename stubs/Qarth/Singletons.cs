@@ -11,18 +11,12 @@ namespace Qarth
     {
         private static T s_Instance;
 
-        public static T S
+        static TSingleton()
         {
-            get
-            {
-                if (s_Instance == null)
-                {
-                    s_Instance = new T();
-                    Engine.onReset += () => s_Instance = null;
-                }
-                return s_Instance;
-            }
+            Engine.onReset += () => s_Instance = null;
         }
+
+        public static T S => s_Instance ??= new T();
     }
 
     public class MonoSingleton : MonoBehaviour
