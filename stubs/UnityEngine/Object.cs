@@ -64,7 +64,7 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
         internal bool m_IsAsset;
-        internal string m_Prefab;
+        internal string[] m_Prefab = new string[0];
 
         public Transform transform { get; }
 

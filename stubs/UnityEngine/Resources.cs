@@ -53,8 +53,8 @@ namespace UnityEngine
         internal static GameObject Asset(string file)
         {
             var go = new GameObject(Path.GetFileNameWithoutExtension(file), true);
-            go.m_Prefab = file;
-            foreach (var type in RootTypes(File.ReadAllLines(file))) go.AddComponent(type);
+            go.m_Prefab = File.ReadAllLines(file);
+            foreach (var type in RootTypes(go.m_Prefab)) go.AddComponent(type);
             return go;
         }
 
@@ -63,10 +63,9 @@ namespace UnityEngine
             var go = new GameObject(original.name);
             go.m_ActiveSelf = false;
             go.transform.SetParent(parent, false);
-            var lines = original.m_Prefab != null ? File.ReadAllLines(original.m_Prefab) : new string[0];
             go.m_Prefab = original.m_Prefab;
             foreach (var c in original.m_Components.Skip(1)) go.AddComponent(c.GetType());
-            foreach (var line in lines.Skip(1).Where(l => l.Contains('='))) Describe(go, line);
+            foreach (var line in go.m_Prefab.Skip(1).Where(l => l.Contains('='))) Describe(go, line);
             foreach (var c in go.SelfAndDescendants().SelectMany(g => g.m_Components).ToList()) Wire(c);
             go.SetActive(true);
             return go;
