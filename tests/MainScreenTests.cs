@@ -13,7 +13,7 @@ public class MainScreenTests : GameTest
         Click("Game/m_BtnBg");
 
         Assert.Equal(new[] { "ItemFlopCard", "ItemCommon", "ItemDice" }, Names("Content"));
-        Assert.Empty(Tiles("Layout2"));
+        Assert.False(IsShown("Layout2"));
         Assert.All(scratch, t => Assert.Equal("GameObjectPoolMgr", t.transform.parent.name));
         Assert.True(IsShown("Game/m_ImgBottom"));
         Assert.False(IsShown("Scratch/m_ImgBottom"));
@@ -32,6 +32,8 @@ public class MainScreenTests : GameTest
         Engine.RunSeconds(0.5f);
         Click("Spin/m_BtnBg");
         Assert.Equal(new[] { "ItemLuckySpin" }, Names("Content"));
+        Click("Scratch/m_BtnBg");
+        Assert.Equal(scratch.Count, Tiles("Layout2").Count);
     }
 
     [Fact]
@@ -87,14 +89,19 @@ public class MainScreenTests : GameTest
     {
         Start();
         Engine.RunSeconds(0.5f);
-        var scroll = GameObject.Find("CenterContentMgr/ScrollView").transform;
+        var scroll = GameObject.Find("ScrollView").transform;
         Assert.Equal(0, scroll.localPosition.x);
+        object[] sent = null;
+        EventSystem.S.Register(EventID.OnCenterItemChange, (key, args) => sent = args);
 
         Click("Game/m_BtnBg");
         Assert.Equal(-10000, scroll.localPosition.x);
         Assert.Contains("[ui] no panel WaittingPanel in this program", Output);
+        Assert.Null(sent);
         Engine.RunSeconds(0.3f);
         Assert.Equal(0, scroll.localPosition.x);
+        // Centred once shown, the Scratch layout off: the tiles tie, so the last is the centre.
+        Assert.Equal(new object[] { 3, 3 }, sent);
     }
 
     [Fact]
@@ -161,25 +168,14 @@ public class MainScreenTests : GameTest
         CentreAt(800);
         Assert.Equal(1f, mgr.GetCurPercent(), 4);
 
-        GameObject.Find("ScrollView").GetComponent<ScrollRectCtrl>().CalTargetPrecent();
+        mgr.RefrashLayout();
+        Engine.RunFrame();
+        Engine.RunFrame();
         Assert.Equal(1f, Find<ScrollRect>("ScrollView").horizontalNormalizedPosition, 4);
 
         // 200 wide, the list fits the canvas.
         Tiles("Content").ForEach(t => t.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 100));
         Assert.Equal(0, mgr.GetCurPercent());
-    }
-
-    [Fact]
-    public void CentreIndexGivesATieToTheLaterTile()
-    {
-        var mgr = LayOutGameTiles();
-        object[] sent = null;
-        EventSystem.S.Register(EventID.OnCenterItemChange, (key, args) => sent = args);
-
-        CentreAt(210);
-        mgr.CalcuCurcenterIndex();
-
-        Assert.Equal(new object[] { 2, 3 }, sent);
     }
 
     [Fact]
@@ -201,11 +197,11 @@ public class MainScreenTests : GameTest
     public void OfferWallShowsWhenItsAdIsReadyElseSaysThereIsNoAd()
     {
         Start();
-        Click("CenterContentMgr/m_BtnOfferWall");
+        Click("m_BtnOfferWall");
         Assert.Contains("[ad] OfferWall OfferWall0", Output);
 
         AdsMgr.S.adReady = false;
-        Click("CenterContentMgr/m_BtnOfferWall");
+        Click("m_BtnOfferWall");
         Assert.Contains(NoAd, Output);
     }
 

@@ -29,7 +29,9 @@ public class StartTests : GameTest
         Assert.Equal(2, shows.Length);
         foreach (var tab in new[] { "Scratch", "Lotto", "Game", "Spin" }) Assert.Contains("    " + tab + "\n", shows[0]);
         Assert.Contains("ItemBannerBig [button off]\n        ItemIcon [button]", shows[0]);
-        Assert.Contains("Content\n      ItemFlopCard [button]\n        ItemIcon\n      ItemCommon [button]\n        ItemIcon\n      ItemDice [button]", shows[1]);
+        Assert.Contains("Content\n          ItemFlopCard [button]\n            ItemIcon\n          ItemCommon [button]\n            ItemIcon\n          ItemDice [button]", shows[1]);
+        Assert.Contains("Layout2", shows[0]);
+        Assert.DoesNotContain("Layout2", shows[1]);
         Assert.Contains("no button at nowhere", Output);
         Assert.Contains("unknown command: bogus", Output);
         Assert.Equal(3000, Data.GetTokens());
