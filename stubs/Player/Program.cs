@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: makes the first scene's GameplayMgr object, runs frames and reads
-// commands from standard input, one a line: show, click PATH, wait SECONDS, open UIID, back, quit.
+// commands from standard input, one a line: show, click PATH, wait SECONDS, open UIID, close UIID,
+// back, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -56,9 +57,11 @@ namespace Player
                     Engine.RunSeconds(seconds);
                     break;
                 case "open":
+                case "close":
                     var id = UIMgr.S.FindUIID(arg);
                     if (id == null) Console.WriteLine($"no panel named {arg}");
-                    else UIMgr.S.OpenPanel(id);
+                    else if (name == "open") UIMgr.S.OpenPanel(id);
+                    else UIMgr.S.ClosePanelAsUIID(id);
                     Engine.RunFrame();
                     break;
                 case "back":
@@ -66,7 +69,7 @@ namespace Player
                     Engine.RunFrame();
                     break;
                 default:
-                    Console.WriteLine($"unknown command: {name} {arg} (show, click PATH, wait SECONDS, open UIID, back, quit)");
+                    Console.WriteLine($"unknown command: {name} {arg} (show, click PATH, wait SECONDS, open UIID, close UIID, back, quit)");
                     break;
             }
         }
