@@ -166,7 +166,8 @@ namespace SydaTia.Game
 
         /// <summary>
         /// Opens the next panel and closes this one right after requesting the ad. The token grant
-        /// depends on the ad callback alone, not on this panel staying open.
+        /// depends on the ad callback, or is the normal win when no ad is ready, not on this panel
+        /// staying open.
         /// </summary>
         void OnClickDoubleADGet()
         {
@@ -178,6 +179,7 @@ namespace SydaTia.Game
             else
             {
                 FloatMessage.S.ShowMsg(TDLanguageTable.Get("Common_No_Ad"));
+                NormalGet();
             }
 
             UIMgr.S.OpenPanel(UIID.ChanceChest);

@@ -166,7 +166,7 @@ public class DiceTests : GameTest
     }
 
     [Fact]
-    public void DoublePaysTwiceForARewardedAdAndTheWinForAFailedOne()
+    public void DoublePaysTwiceForARewardedAdAndTheWinForAFailedOrMissingOne()
     {
         ShowResult(PlayForTokens(), 1, 1);
         Click("Result/Double");
@@ -179,6 +179,12 @@ public class DiceTests : GameTest
         ShowResult(Panel<DicePanel>(), 1, 1);
         Click("Result/Double");
         Assert.Equal(13000, Data.GetTokens());
+
+        AdsMgr.S.adReady = false;
+        Click("DiceStartPopPanel/m_BtnToken");
+        ShowResult(Panel<DicePanel>(), 1, 1);
+        Click("Result/Double");
+        Assert.Equal(15000, Data.GetTokens());
     }
 
     [Fact]
