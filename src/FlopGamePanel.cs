@@ -180,15 +180,17 @@ namespace SydaTia.Game
                 }
             }
            
-            // Pays the collected totals after a 2s delay and then clears them, so the payout
-            // happens once.
+            // Takes the collected totals and clears them now, so the payout happens once and a
+            // restart or close during the 2s delay doesn't lose it.
+            int token = m_Token;
+            float cash = m_Cash;
+            m_Token = 0;
+            m_Cash = 0;
             Timer.S.Post2Really(d =>
             {
-                PlayerInfoMgr.AddTokens(m_Token);
-                PlayerInfoMgr.AddCash(m_Cash);
-                UIMgr.S.OpenPanel(UIID.GetRewardTip, this, PopType.Reward, m_Token, m_Cash,null,true);
-                m_Token = 0;
-                m_Cash = 0;
+                PlayerInfoMgr.AddTokens(token);
+                PlayerInfoMgr.AddCash(cash);
+                UIMgr.S.OpenPanel(UIID.GetRewardTip, this, PopType.Reward, token, cash,null,true);
             }, 2);
         }
         /// <summary>
@@ -204,6 +206,7 @@ namespace SydaTia.Game
             m_FreeCount = 3;
             m_Cash = 0;
             m_Token = 0;
+            hasshowAll = false;
             UpdateFreeCount();
        
             foreach (var item in m_Cards)

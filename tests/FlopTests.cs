@@ -138,22 +138,25 @@ public class FlopTests : GameTest
     private static bool IsDark(FlopCardPrefeb card) => card.transform.Find("Dark").gameObject.activeSelf;
 
     [Fact]
-    public void WithoutAnAdOrAfterContinueTheCardsAreRevealedRightAway()
+    public void AfterContinueOrWithoutAnAdTheCardsAreRevealedRightAwayAndARestartKeepsThePayout()
     {
         var panel = PlayForTokens();
-        AdsMgr.S.adReady = false;
-        Flip(); Flip(); Flip();
-        Assert.False(IsOpen(UIID.FlopCard));
-        Assert.Equal(6, Cards(panel).Count(IsDark));
-
-        Click("m_BtnRestart");
-        Engine.RunSeconds(2.5f);
-        AdsMgr.S.adReady = true;
         Flip(); Flip(); Flip();
         Engine.RunSeconds(0.5f);
         Click("FlopCard/m_BtnContinue");
         Assert.False(IsOpen(UIID.FlopCard));
         Assert.Equal(6, Cards(panel).Count(IsDark));
+
+        Click("m_BtnRestart");
+        Engine.RunSeconds(2.5f);
+        AdsMgr.S.adReady = false;
+        int before = Data.GetTokens();
+        var (tokens, _) = Worth(new[] { Flip(), Flip(), Flip() });
+        Assert.False(IsOpen(UIID.FlopCard));
+        Assert.Equal(6, Cards(panel).Count(IsDark));
+        Click("m_BtnRestart");
+        Engine.RunSeconds(2f);
+        Assert.Equal(before + tokens, Data.GetTokens());
     }
 
     [Fact]
