@@ -208,6 +208,7 @@ namespace SydaTia.Game
         {
             ShowPage(GamingShowType.Spin);
             m_Content1.gameObject.SetActive(true);
+            m_Content2.gameObject.SetActive(false);
             m_RectConten2.gameObject.SetActive(false);
         }
 

@@ -34,6 +34,8 @@ public class MainScreenTests : GameTest
         Assert.Equal(new[] { "ItemLuckySpin" }, Names("Content"));
         Click("Scratch/m_BtnBg");
         Assert.Equal(scratch.Count, Tiles("Layout2").Count);
+        Click("Spin/m_BtnBg");
+        Assert.False(IsShown("m_Content2"));
     }
 
     [Fact]
