@@ -47,7 +47,7 @@ namespace SydaTia.Game
 	    {
 		    m_BtnOfferWall.onClick.AddListener(() =>
 		    {
-				if (TSingleton<AdsMgr>.S.GetAdInterface("Offerwall0").isAdReady)
+				if (TSingleton<AdsMgr>.S.GetAdInterface("OfferWall0").isAdReady)
 			    {
 				    AdDisplayer.Builder()
 					    .SetPlacementID("OfferWall")

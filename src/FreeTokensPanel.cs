@@ -34,9 +34,8 @@ namespace SydaTia.Game
 			    // OnClick<name>, for example "Video" to OnClickVideo. Only public methods are
 			    // found this way.
 			    var method = GetType().GetMethod($"OnClick{btn.gameObject.name}");
-			    // The first name with no matching method ends the whole setup, so later buttons
-			    // and the offer-wall check are skipped.
-			    if (method == null) return;
+			    // A name with no matching method is skipped.
+			    if (method == null) continue;
 
 			    btn.onClick.AddListener(()=> { method.Invoke(this, null); });
 		    }
@@ -134,7 +133,7 @@ namespace SydaTia.Game
 	    private void OnClickOfferwall()
 	    {
 		    Debug.LogError("OnClickInstall");
-		    if (TSingleton<AdsMgr>.S.GetAdInterface("Offerwall0").isAdReady)
+		    if (TSingleton<AdsMgr>.S.GetAdInterface("OfferWall0").isAdReady)
 		    {
 			    AdDisplayer.Builder()
 				    .SetPlacementID("OfferWall")
