@@ -154,7 +154,7 @@ namespace SydaTia.Game
         public void ShowAllReward()
         {
             hasshowAll = true;
-            TMonoSingleton<AudioMgr>.S.PlaySound("effect_flop"); ;
+            TMonoSingleton<AudioMgr>.S.PlaySound("effect_flop");
             bool needHack = false;
             foreach (var item in m_Cards)
             {

@@ -51,13 +51,13 @@ namespace SydaTia.Game
             int day = System.DateTime.Now.Day;
 
             string nowStamp = GameExtensions.GetTimeStamp(System.DateTime.Now);
-            string minStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[0],0,0)).ToString();
-            string maxStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[Define.ITEM_REFRESH_CURDAY_TIME.Length - 1], 0, 0)).ToString();
+            string minStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[0],0,0));
+            string maxStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[Define.ITEM_REFRESH_CURDAY_TIME.Length - 1], 0, 0));
 
 
             if (GameExtensions.GetSecFromTimestamps(minStamp) < 0)
             {
-                m_LastRefreshItemTime = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[0], 0, 0).AddHours(-Define.ITEM_REFRESH_INTERVAL_TIME)).ToString();
+                m_LastRefreshItemTime = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[0], 0, 0).AddHours(-Define.ITEM_REFRESH_INTERVAL_TIME));
             }
             else if(GameExtensions.GetSecFromTimestamps(maxStamp) >= 0)
             {
@@ -69,8 +69,8 @@ namespace SydaTia.Game
                 // the start of the pair that holds now.
                 for (int i = 0; i < Define.ITEM_REFRESH_CURDAY_TIME.Length - 1; i++)
                 {
-                    minStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[i], 0, 0)).ToString();
-                    maxStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[i + 1], 0, 0)).ToString();
+                    minStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[i], 0, 0));
+                    maxStamp = GameExtensions.GetTimeStamp(new DateTime(year, month, day, Define.ITEM_REFRESH_CURDAY_TIME[i + 1], 0, 0));
 
                     if (GameExtensions.GetSecFromTimestamps(minStamp) >= 0 && GameExtensions.GetSecFromTimestamps(maxStamp) < 0)
                     {
@@ -91,7 +91,7 @@ namespace SydaTia.Game
             int month = System.DateTime.Now.Month;
             int day = System.DateTime.Now.Day;
             // The day ends at 23:59:59 local time.
-            m_CurDayEndTimeStamp = GameExtensions.GetTimeStamp(new DateTime(year, month , day , 23, 59, 59)).ToString();
+            m_CurDayEndTimeStamp = GameExtensions.GetTimeStamp(new DateTime(year, month , day , 23, 59, 59));
             SetDataDirty();
         }
 
@@ -104,9 +104,9 @@ namespace SydaTia.Game
 
             // Days left until Sunday, so the week ends at Sunday 23:59:59; on Sunday the count is
             // 0, meaning today.
-            DateTime time = temp.AddDays((int)(7 - ((int)System.DateTime.Now.DayOfWeek)) % 7);
+            DateTime time = temp.AddDays((7 - (int)System.DateTime.Now.DayOfWeek) % 7);
 
-            m_CurWeekEndTimeStamp = GameExtensions.GetTimeStamp(time).ToString();
+            m_CurWeekEndTimeStamp = GameExtensions.GetTimeStamp(time);
             SetDataDirty();
         }
 
@@ -114,8 +114,7 @@ namespace SydaTia.Game
         {
             // Set 23 hours after now rather than at a fixed clock time.
             DateTime time = System.DateTime.Now.AddHours(23);
-            string newstamp = GameExtensions.GetTimeStamp(time).ToString();
-            m_TicketTwoNextTimeStamp = newstamp;
+            m_TicketTwoNextTimeStamp = GameExtensions.GetTimeStamp(time);
             SetDataDirty();
         }
 
