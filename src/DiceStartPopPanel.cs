@@ -15,10 +15,9 @@ namespace SydaTia.Game
 
         private int m_Timer = 0;
         /// <summary>
-        /// The token price of one game. The cost label in OnUIInit shows the same 2000 as a
-        /// literal, so the two must change together.
+        /// The token price of one game, also shown on the cost label.
         /// </summary>
-        private int m_SpendTockenSum = 2000;
+        private int m_SpendTockenSum = Define.DICE_GAME_COST;
 
         protected override void OnUIInit()
         {
@@ -27,7 +26,7 @@ namespace SydaTia.Game
             m_BtnToken.onClick.AddListener(OnClickToken);
             m_BtnClose.onClick.AddListener(OnClickClose);
 
-            m_TxtCost.text = string.Format("{0} TOKENS TO PLAY", BigIntHelper.Convert2CurrencyFormat(2000.ToString(),3));
+            m_TxtCost.text = string.Format("{0} TOKENS TO PLAY", BigIntHelper.Convert2CurrencyFormat(m_SpendTockenSum.ToString(),3));
         }
 
         protected override void OnOpen()
@@ -44,7 +43,7 @@ namespace SydaTia.Game
 
         private void UpdateUI()
         {
-            m_TxtCount.text = string.Format(TDLanguageTable.Get("Wheel_Free_Count"), DataClassHandler<GameData>.data.m_FreeDiceCount, 3);
+            m_TxtCount.text = string.Format(TDLanguageTable.Get("Wheel_Free_Count"), DataClassHandler<GameData>.data.m_FreeDiceCount, Define.MAX_FREE_DICE_GAME);
             // "0" marks no running cooldown. Otherwise lastDiceTime holds a timestamp used to show
             // the time left.
             if (DataClassHandler<GameData>.data.lastDiceTime != "0")

@@ -34,7 +34,7 @@ namespace SydaTia.Game
 		/// Token fee for one game; OnClickToken deducts it and the cost label shows it, so changing
 		/// it here changes both.
 		/// </summary>
-		private int m_SpendTockenSum = 2000;
+		private int m_SpendTockenSum = Define.FLOP_GAME_COST;
 
 	    #region interface
 
@@ -61,7 +61,7 @@ namespace SydaTia.Game
 
 	    private void UpdateUI()
 	    {
-		    m_TxtCount.text = string.Format(TDLanguageTable.Get("Wheel_Free_Count"),DataClassHandler<GameData>.data.m_FreeFlopCardCount,3);
+		    m_TxtCount.text = string.Format(TDLanguageTable.Get("Wheel_Free_Count"),DataClassHandler<GameData>.data.m_FreeFlopCardCount,Define.MAX_FREE_FLOPCARD_GAME);
 		    // The string "0" marks that no free-try timestamp is recorded, so the countdown and
 		    // its parent are hidden.
 		    if (DataClassHandler<GameData>.data.lastFlopCardTime != "0")

@@ -120,7 +120,7 @@ namespace SydaTia.Game
 		    {
 			    // Each rewarded video gives a flat 1000 tokens; a skipped or failed view gives
 			    // nothing.
-			    PlayerInfoMgr.AddTokens(1000);
+			    PlayerInfoMgr.AddTokens(Define.FREE_TOKEN);
 		    }
 	    }
 

@@ -77,12 +77,12 @@ namespace SydaTia.Game
             lastPlayTimeString = "0";
             lastFreeVideoTime = "0";
             m_FreeVideoCount = 3;
-            m_FreeChriGameCount = 3;
+            m_FreeChriGameCount = Define.MAX_FREE_CHRISTAMAS_GAME;
             lastChrimasGameTime = "0";
             lastFlopCardTime = "0";
             lastDiceTime = "0";
-            m_FreeFlopCardCount = 3;
-            m_FreeDiceCount = 3;
+            m_FreeFlopCardCount = Define.MAX_FREE_FLOPCARD_GAME;
+            m_FreeDiceCount = Define.MAX_FREE_DICE_GAME;
             m_CashCount = 0;
             m_TokenCount = 5000;
             m_PlayDayCount = 0;
@@ -175,9 +175,9 @@ namespace SydaTia.Game
             {
                 m_FreeChriGameCount = 0;
             }
-            else if (m_FreeChriGameCount > 3)
+            else if (m_FreeChriGameCount > Define.MAX_FREE_CHRISTAMAS_GAME)
             {
-                m_FreeChriGameCount = 3;
+                m_FreeChriGameCount = Define.MAX_FREE_CHRISTAMAS_GAME;
             }
             TSingleton<EventSystem>.S.Send(EventID.OnFreeChriGameCountChange);
             SetDataDirty();
