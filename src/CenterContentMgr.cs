@@ -41,7 +41,7 @@ namespace SydaTia.Game
 		Button m_BtnOfferWall;
 
 		List<ListItemBase> m_ListItemBase = new List<ListItemBase>();
-		ListItemBase listItemBese = null;
+		ListItemBase m_NewListItem = null;
 		#region interface
 		public void Init()
 	    {
@@ -119,7 +119,7 @@ namespace SydaTia.Game
 		public void CreatItem2List(int itemId, byte itemAreaType, byte itemShowStyle, int curInListIndex)
 		{
 			TDItemScratch tDItemScratch = TDItemScratchTable.GetData(itemId);
-			string objName = GetobjbyType(itemShowStyle);
+			string objName = GetObjNameByStyle(itemShowStyle);
 
 		    GameObject obj = TMonoSingleton<EntityControl>.S.GetObjByName(objName);
 		    obj.transform.SetParent(GetParentTrs(itemAreaType));
@@ -150,22 +150,22 @@ namespace SydaTia.Game
 					{
 						Transform transBg = obj.transform.Find("bg");
 						transBg.SetParent(trans);
-						RectTransform recrans = transBg.GetComponent<RectTransform>();
-						recrans.anchorMax = Vector2.one;
-						recrans.anchorMin = Vector2.zero;
-						recrans.offsetMax = Vector2.zero;
-						recrans.offsetMin = Vector3.zero;
+						RectTransform rectTrans = transBg.GetComponent<RectTransform>();
+						rectTrans.anchorMax = Vector2.one;
+						rectTrans.anchorMin = Vector2.zero;
+						rectTrans.offsetMax = Vector2.zero;
+						rectTrans.offsetMin = Vector3.zero;
 					}
 					
 					if (obj.transform.Find("Lock") != null)
 					{
 						Transform transLock = obj.transform.Find("Lock");
 						transLock.SetParent(trans);
-						RectTransform recrans = transLock.GetComponent<RectTransform>();
-						recrans.anchorMax = Vector2.one;
-						recrans.anchorMin = Vector2.zero;
-						recrans.offsetMax = Vector2.zero;
-						recrans.offsetMin = Vector3.zero;
+						RectTransform rectTrans = transLock.GetComponent<RectTransform>();
+						rectTrans.anchorMax = Vector2.one;
+						rectTrans.anchorMin = Vector2.zero;
+						rectTrans.offsetMax = Vector2.zero;
+						rectTrans.offsetMin = Vector3.zero;
 					}
 					
 					// Listeners are cleared before adding one, so a pooled icon does not fire
@@ -190,7 +190,7 @@ namespace SydaTia.Game
 				}
 			}
 			
-			listItemBese = obj.GetComponent<ListItemBase>();
+			m_NewListItem = obj.GetComponent<ListItemBase>();
 
 			if (tDItemScratch.showStyle != itemShowStyle)   //确保与配置表内对应关
 			{
@@ -200,15 +200,15 @@ namespace SydaTia.Game
 			
 			// Insert at curInListIndex relies on the list being filled in increasing index order,
 			// starting from empty.
-			m_ListItemBase.Insert(curInListIndex, listItemBese);
-		    listItemBese.SetPro(tDItemScratch,itemAreaType, itemShowStyle, curInListIndex);
+			m_ListItemBase.Insert(curInListIndex, m_NewListItem);
+		    m_NewListItem.SetPro(tDItemScratch,itemAreaType, itemShowStyle, curInListIndex);
 	    }
 
 		/// <summary>
 		/// Maps a show style to the pooled object name. An unknown style is logged and an empty
 		/// name is returned.
 		/// </summary>
-		private string GetobjbyType(byte itemShowStyle)
+		private string GetObjNameByStyle(byte itemShowStyle)
 		{
 			string ObjName = string.Empty;
 
@@ -358,40 +358,40 @@ namespace SydaTia.Game
 			}
 			// The scrollable length is the content width minus one canvas width, so a normalized
 			// position of 1 puts the right edge of the content at the right of the screen.
-			float toatlLenth = -m_CanvasResolutionX; 
-			toatlLenth += m_ContentHorizontalLayoutGroup.padding.left;
-			toatlLenth += m_ContentHorizontalLayoutGroup.padding.right;
-			toatlLenth += (m_ListItemBase.Count - 1) * m_ContentHorizontalLayoutGroup.spacing;
+			float totalLength = -m_CanvasResolutionX; 
+			totalLength += m_ContentHorizontalLayoutGroup.padding.left;
+			totalLength += m_ContentHorizontalLayoutGroup.padding.right;
+			totalLength += (m_ListItemBase.Count - 1) * m_ContentHorizontalLayoutGroup.spacing;
 			for (int i = 0; i < m_ListItemBase.Count; i++)
-				toatlLenth += (m_ListItemBase[i].RectAnchorXSize);
+				totalLength += (m_ListItemBase[i].RectAnchorXSize);
 
 			CalcuCurcenterIndex();
 			// Starting from minus half a canvas plus half the first tile gives the scroll offset
 			// that puts tile 0 in the centre; each later step adds half of both neighbours plus
 			// the spacing. For example, with tiles 200 wide and spacing 20, each step adds 220.
-			float cenerDistance = -m_CanvasResolutionX * 0.5f + m_ListItemBase[0].RectAnchorXSize * 0.5f;
-			cenerDistance += m_ContentHorizontalLayoutGroup.padding.left;
+			float centerDistance = -m_CanvasResolutionX * 0.5f + m_ListItemBase[0].RectAnchorXSize * 0.5f;
+			centerDistance += m_ContentHorizontalLayoutGroup.padding.left;
 			if (m_CurCenterIndex > 0)  //之所以从1开始循环 +=为了补偿之前未加的间距
 			{
 				for (int i = 1; i <= m_CurCenterIndex; i++)
 				{
-					cenerDistance += m_ListItemBase[i - 1].RectAnchorXSize * 0.5f;
-					cenerDistance += m_ListItemBase[i].RectAnchorXSize * 0.5f;
-					cenerDistance += m_ContentHorizontalLayoutGroup.spacing;
+					centerDistance += m_ListItemBase[i - 1].RectAnchorXSize * 0.5f;
+					centerDistance += m_ListItemBase[i].RectAnchorXSize * 0.5f;
+					centerDistance += m_ContentHorizontalLayoutGroup.spacing;
 				}
-				if (toatlLenth > 0)
+				if (totalLength > 0)
 				{
-					cenerDistance = Mathf.Clamp(cenerDistance, 0, toatlLenth);
+					centerDistance = Mathf.Clamp(centerDistance, 0, totalLength);
 				}
 			}
 			// When the content fits on screen, or the centre lies left of the start, 0 is
 			// returned, which also avoids dividing by zero.
-			if (toatlLenth <= 0 || cenerDistance < 0)
+			if (totalLength <= 0 || centerDistance < 0)
 			{
 				return 0;
 			}
 
-			return cenerDistance / toatlLenth;
+			return centerDistance / totalLength;
 	    }
 
 		public void CalcuCurcenterIndex()
@@ -400,19 +400,16 @@ namespace SydaTia.Game
 			
 		    // Distances of 10000 or more never count, so index 0 is kept. The <= comparison means
 		    // that with equal distances the later tile wins.
-		    float tempdis = 10000f;
+		    float minDistance = 10000f;
+			for (int i = 0; i < m_ListItemBase.Count; i++)
 			{
-				float dis;
-				for (int i = 0; i < m_ListItemBase.Count; i++)
+				float dis = Vector3.Distance(m_RecCenterPos.position, m_ListItemBase[i].transform.position);
+				if (dis <= minDistance)
 				{
-					dis = Vector3.Distance(m_RecCenterPos.position, m_ListItemBase[i].transform.position);
-					if (dis <= tempdis)
-					{
-						tempdis = dis;
-						itemIndex = i;
-					}
+					minDistance = dis;
+					itemIndex = i;
 				}
-			}     
+			}
 		    m_CurCenterIndex = itemIndex;
 			// The event carries a 1-based position together with the tile count.
 			TSingleton<EventSystem>.S.Send(EventID.OnCenterItemChange, m_CurCenterIndex + 1, m_ListItemBase.Count);
