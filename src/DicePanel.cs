@@ -244,9 +244,9 @@ namespace SydaTia.Game
             if (v >= 78)
             {
                 // Range(1, 7) gives 1..6, which indexes the face sprites 1..6. The computer die
-                // must be set before SetPlayerRollNumer1, because the player roll depends on it.
+                // must be set before SetPlayerRollNumber1, because the player roll depends on it.
                 m_pcRollNumber = RandomHelper.Range(1, 7);
-                SetPlayerRollNumer1(m_pcRollNumber);
+                SetPlayerRollNumber1(m_pcRollNumber);
 
                 if (m_playerDiceCount > 1)
                 {
@@ -328,7 +328,7 @@ namespace SydaTia.Game
         /// 1..pcNumber-1, which is a loss with one die. Example: pcNumber 4 gives 4..6 on the rare
         /// branch and 1..3 on the common one.
         /// </summary>
-        void SetPlayerRollNumer1(int pcNumber)
+        void SetPlayerRollNumber1(int pcNumber)
         {
             int odds = RandomHelper.Range(1, 11);
 

@@ -25,7 +25,7 @@ namespace SydaTia.Game
 		    base.OnUIInit ();
 
 			m_BtnAD.onClick.AddListener(OnClickAD);
-		    m_BtnContinue.onClick.AddListener(OnClickContine);
+		    m_BtnContinue.onClick.AddListener(OnClickContinue);
 	    }
 
 		protected override void OnPanelOpen(params object[] args)
@@ -68,7 +68,7 @@ namespace SydaTia.Game
 			
 		}
 
-		void OnClickContine()
+		void OnClickContinue()
 		{
 			m_Panel.ShowAllReward();
 			HideSelfWithAnim();

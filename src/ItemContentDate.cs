@@ -178,7 +178,7 @@ namespace SydaTia.Game
             int sum = UnityEngine.Random.Range(20, 25);
             for (int i = 0; i < sum; i++)
             {
-                SetEletent(index, (int)ItemShowStyle.ItemBannerBig);
+                SetElement(index, (int)ItemShowStyle.ItemBannerBig);
             }
             // This runs on area 0 while it is being filled, which drops ad cooldown items before
             // the ads are added.
@@ -186,17 +186,17 @@ namespace SydaTia.Game
             sum = UnityEngine.Random.Range(4,6);
             for (int i = 0; i  < sum; i++)
             {
-                SetEletent(index, (int)ItemShowStyle.ItemAdBig);
+                SetElement(index, (int)ItemShowStyle.ItemAdBig);
             }
-            SetEletent(index, (int)ItemShowStyle.ItemSpread);
-            SetEletent(index, (int)ItemShowStyle.ItemTicketOne);
+            SetElement(index, (int)ItemShowStyle.ItemSpread);
+            SetElement(index, (int)ItemShowStyle.ItemTicketOne);
         }
 
         private void HandleSmallGameAreaInfo(int index)
         {
-            SetEletent(index, (int)ItemShowStyle.ItemFlopCard);
-            SetEletent(index, (int)ItemShowStyle.ItemCommon);
-            SetEletent(index, (int)ItemShowStyle.ItemDice);
+            SetElement(index, (int)ItemShowStyle.ItemFlopCard);
+            SetElement(index, (int)ItemShowStyle.ItemCommon);
+            SetElement(index, (int)ItemShowStyle.ItemDice);
         }
 
         private void HandleLottoAreaInfo(int index)
@@ -204,13 +204,13 @@ namespace SydaTia.Game
             // The lottery ticket goes only to players who are not organic.
             if (!TMonoSingleton<GameplayMgr>.S.m_IsOrganic)
             {
-                SetEletent(index, (int)ItemShowStyle.ItemLotteryTicket);
+                SetElement(index, (int)ItemShowStyle.ItemLotteryTicket);
             }
         }
 
         private void HandleLuckySpinAreaInfo(int index)
         {
-            SetEletent(index, (int)ItemShowStyle.ItemLuckySpin);
+            SetElement(index, (int)ItemShowStyle.ItemLuckySpin);
         }
 
         private void HandleColSum15Info(int index)
@@ -218,7 +218,7 @@ namespace SydaTia.Game
         }
 
         //设置单个元素
-        public void SetEletent(int index,byte style)
+        public void SetElement(int index,byte style)
         {
             int id = HandleAreaInfo(index, style);
             if (id > 0)
@@ -330,12 +330,12 @@ namespace SydaTia.Game
             }
         }
         //将每列的某单个元素清除
-        private void RemoveSingleElement(int j,byte showtType)
+        private void RemoveSingleElement(int j,byte showType)
         {
             // Goes backward so RemoveAt does not shift items that have not been checked yet.
             for (int i = m_LstItemContent[j].Count - 1; i >= 0; i--)
             {
-                if (m_LstItemContent[j][i].m_byteShowStyle == showtType)
+                if (m_LstItemContent[j][i].m_byteShowStyle == showType)
                 {
                     m_LstItemContent[j].RemoveAt(i);
                 }
@@ -384,11 +384,11 @@ namespace SydaTia.Game
             }
 
             // Area 0 gets the ticket at the top; every other area gets it at the end.
-            int foreCeConstIndex = (index + 1) == 1 ? 0 : m_LstItemContent[index].Count;
-            m_LstItemContent[index].Insert(foreCeConstIndex, new ItemCotentInfo(itemId, showStyle));
+            int insertIndex = (index + 1) == 1 ? 0 : m_LstItemContent[index].Count;
+            m_LstItemContent[index].Insert(insertIndex, new ItemCotentInfo(itemId, showStyle));
 
             SetDataDirty();
-            return foreCeConstIndex;
+            return insertIndex;
         }
 
         private bool IsExistFreeTokenInCol11()

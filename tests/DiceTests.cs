@@ -235,7 +235,7 @@ public class DiceTests : GameTest
                 Random.InitState(seed);
                 bool rare = Random.Range(1, 11) > 8;
                 Random.InitState(seed);
-                Call(panel, "SetPlayerRollNumer1", pc);
+                Call(panel, "SetPlayerRollNumber1", pc);
                 int player = Get<int>(panel, "m_playerRollNumber1");
                 if (rare) Assert.InRange(player, pc, 6);
                 else if (pc == 1) Assert.Equal(1, player);
