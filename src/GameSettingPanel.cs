@@ -58,7 +58,7 @@ namespace SydaTia.Game
 		    m_BtnLeftUp.onClick.AddListener(() =>
 		    {
 				TMonoSingleton<AudioMgr>.S.PlaySound(SoundButton.defaultClickSound); 
-				CloseSelfLottoNumberPanel();
+				CloseSelfSettingPanel();
 				
 			});
 
@@ -104,7 +104,7 @@ namespace SydaTia.Game
 		{
 		}
 
-		private void CloseSelfLottoNumberPanel()
+		private void CloseSelfSettingPanel()
 		{
 		    CloseSelfPanel();
 		}
