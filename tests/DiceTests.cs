@@ -102,7 +102,7 @@ public class DiceTests : GameTest
         Assert.False(IsOpen(UIID.DiceGame));
         Assert.Equal(1, Data.m_FreeDiceCount);
 
-        Data.lastDiceTime = StampIn(1);
+        Data.lastDiceTime = StampIn(10);
         Engine.RunFrame();
         Assert.Equal(1, Data.m_FreeDiceCount);
         Data.lastDiceTime = StampIn(0);
